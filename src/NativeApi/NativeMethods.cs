@@ -15,9 +15,7 @@ using ALVOTECCourseLiving.BLL.DocumentManager;
 using ALVOTECCourseLiving.Defination;
 using ALVOTECCourseLiving.Model;
 using ALVOTECCourseLiving.Utils;
-using ALVOTECCourseLiving.Utils.IO;
 using ALVOTECCourseLiving.Utils.Logger;
-using ALVOTECCourseLiving.Utils.Protection;
 using ZxAssistantClient.JsInterface;
 using Dict = System.Collections.Generic.Dictionary<string, object>;
 

@@ -300,6 +300,7 @@ namespace ZxAssistantClient.NativeApi
                             this.recvGroupTextMessageCallback.ExecuteAsync(msgSeq,fromUserId,msg);
                         }
                         break;
+                    case TicImType.StringC2CTextMsg:
                     case TicImType.StringBoardMsg:
                         // Board messages go to the single-text callback, not a separate one.
                         if (this.recvTextMessageCallback != null && this.recvTextMessageCallback.CanExecute)

@@ -1,0 +1,9 @@
+namespace ALVOTECCourseLiving.Model
+{
+    public class KeyValue
+    {
+        public string Key { get; set; }
+
+        public string Value { get; set; }
+    }
+}
