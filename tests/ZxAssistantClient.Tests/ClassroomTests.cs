@@ -102,6 +102,7 @@ namespace ZxAssistantClient.Tests
         {
             RoomInfo.UserId = "teacher" + RoomInfo.RoomId;
             Assert.True(Join(new TicManager(), 0));
+            int logged = Client.Log().Length;
 
             Peer(RoomInfo.UserId, (type, from, msg, seq, id) => { });
 
@@ -117,8 +118,7 @@ namespace ZxAssistantClient.Tests
                 });
             }
             Assert.True(closed, "no message box");
-            string log = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Logs", $"{DateTime.Now:yyyy-MM-dd}.log"));
-            Assert.Contains("教师账号被顶，离开教室", log);
+            Assert.Contains("教师账号被顶，离开教室", Client.Log().Substring(logged));
         }
 
         private bool Join(TicManager ticManager, int roomStatus)

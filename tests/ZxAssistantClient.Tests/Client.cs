@@ -46,6 +46,11 @@ namespace ZxAssistantClient.Tests
 
         public void OnUi(Action action) => Form.Invoke(action);
 
+        /// <summary>
+        /// What the log file of the day holds.
+        /// </summary>
+        public static string Log() => File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Logs", $"{DateTime.Now:yyyy-MM-dd}.log"));
+
         public void Dispose() => OnUi(Form.Close);
     }
 

@@ -95,7 +95,7 @@ namespace ZxAssistantClient.Tests
             nativeMethods.LogWarn("warn " + mark);
             nativeMethods.LogError("error " + mark);
 
-            string log = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Logs", $"{DateTime.Now:yyyy-MM-dd}.log"));
+            string log = Client.Log();
             Assert.Contains($"[INFO] info {mark}", log);
             Assert.Contains($"[WARN] warn {mark}", log);
             Assert.Contains($"[ERROR] error {mark}", log);
