@@ -67,7 +67,7 @@ namespace ZxAssistantClient.NativeApi
                 SendingBoardMsgCallback = (int ticModule, int errCode, string errMsg) =>
                 {
                     if (javascriptCallback != null)
-                        javascriptCallback.ExecuteAsync();
+                        javascriptCallback.ExecuteAsync(ticModule, errCode, errMsg);
                     SdkDelegateExtend.Free(SendingBoardMsgCallback);
                 };
                 SdkDelegateExtend.KeepAlive(SendingBoardMsgCallback);

@@ -301,8 +301,6 @@ namespace ZxAssistantClient.NativeApi
                         }
                         break;
                     case TicImType.StringC2CTextMsg:
-                    case TicImType.StringBoardMsg:
-                        // Board messages go to the single-text callback, not a separate one.
                         if (this.recvTextMessageCallback != null && this.recvTextMessageCallback.CanExecute)
                         {
                             this.recvTextMessageCallback.ExecuteAsync(fromUserId, msg);

@@ -262,9 +262,8 @@ namespace ZxAssistantClient.NativeApi
                 WebClient client = new WebClient();
                 client.DownloadFileCompleted += (s, e) =>
                 {
-                    // Called even when the download failed or was cancelled, so a missing or
-                    // partial file may reach the clipboard.
-                    downloadSuccess.Invoke(filename);
+                    // A failed or cancelled download hands on no file.
+                    downloadSuccess.Invoke(e.Error == null && !e.Cancelled ? filename : null);
                 };
                 client.DownloadProgressChanged += (s, e) =>
                 {
@@ -275,12 +274,13 @@ namespace ZxAssistantClient.NativeApi
             catch (Exception ex)
             {
                 LogHelper.Error("下载剪贴板图片出错:" + ex.ToString());
+                downloadSuccess.Invoke(null);
             }
         }
 
         /// <summary>
         /// The image goes on the clipboard as a file drop list, so pasting gives the file. The
-        /// callback is invoked only on success, never with false.
+        /// callback is invoked with false when the download or the clipboard fails.
         /// </summary>
         public void CopyImageToClipBoard(string imageUrl, CefSharp.IJavascriptCallback javascriptCallback)
         {
@@ -289,6 +289,11 @@ namespace ZxAssistantClient.NativeApi
                 RunInMainThread(() => {
                     try
                     {
+                        if (fileName == null)
+                        {
+                            javascriptCallback.ExecuteAsync(false);
+                            return;
+                        }
                         Clipboard.Clear();
 
                         Clipboard.SetFileDropList(new StringCollection { fileName });
@@ -299,6 +304,7 @@ namespace ZxAssistantClient.NativeApi
                     {
 
                         LogHelper.Error("设置粘贴板失败：" + ex.ToString());
+                        javascriptCallback.ExecuteAsync(false);
                     }
                 });
             });

@@ -67,18 +67,17 @@ namespace ZxAssistantClient.Tests
             var received = new BlockingCollection<string>();
             var peer = Peer(student, (type, from, msg, seq, id) => received.Add($"{(TicImType)type} {from} {msg}"));
 
+            Send(peer, TicImType.StringBoardMsg, null, "board");
             Send(peer, TicImType.StringC2CTextMsg, teacher, "hello");
             Send(peer, TicImType.StringGroupTextMsg, null, "group hello");
             Send(peer, TicImType.StringGroupCustomMsg, null, "{\"g\":1}");
             Send(peer, TicImType.StringC2CCustomMsg, teacher, "{\"c\":1}");
-            Send(peer, TicImType.StringBoardMsg, null, "board");
             Assert.Equal(new object[] { student, "hello" }, text.Next());
             var groupTextArgs = groupText.Next();
             Assert.Equal(new object[] { student, "group hello" }, groupTextArgs.Skip(1));
             Assert.True(int.Parse((string)groupTextArgs[0]) > 0);
             Assert.Equal(new object[] { student, "{\"g\":1}" }, groupCustom.Next());
             Assert.Equal(new object[] { student, "{\"c\":1}" }, custom.Next());
-            Assert.Equal(new object[] { student, "board" }, text.Next());
 
             var sent = new Callback();
             void Sends(Action send, string expected)

@@ -60,6 +60,8 @@ namespace ZxAssistantClient.Tests
             string image = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "A", "1.png");
             var callback = new Callback();
 
+            windowApi.CopyImageToClipBoard(new Uri(image + ".missing").AbsoluteUri, callback);
+            Assert.Equal(new object[] { false }, callback.Next());
             windowApi.CopyImageToClipBoard(new Uri(image).AbsoluteUri, callback);
 
             Assert.Equal(new object[] { true }, callback.Next());
