@@ -86,12 +86,12 @@ namespace ZxAssistantClient.NativeApi
                         {
                             // 保存快照照片url
                             List<SnapShot> snapLst = new List<SnapShot>();
-                            foreach (var ss in snapshots)
+                            foreach (var snapshot in snapshots)
                             {
-                                SnapShot fB = new SnapShot();
-                                fB.SnapshotSeq = (int)ss["snapshotSeq"];
-                                fB.SnapshotPicUrl = ss["snapshotPicUrl"];
-                                snapLst.Add(fB);
+                                SnapShot snap = new SnapShot();
+                                snap.SnapshotSeq = (int)snapshot["snapshotSeq"];
+                                snap.SnapshotPicUrl = snapshot["snapshotPicUrl"];
+                                snapLst.Add(snap);
                             }
 
                             string fileName = GetPathInFolder(downloadsPath, Convert.ToString(item["name"]) + ".pdf");
@@ -112,10 +112,10 @@ namespace ZxAssistantClient.NativeApi
                     }
                 }
 
-                string streamString = JsonConverter.Serialize(new{isSucc = isSucc,succ = succ,fail = fail});
+                string result = JsonConverter.Serialize(new{isSucc = isSucc,succ = succ,fail = fail});
                 if (jsCallback.CanExecute)
                 {
-                    jsCallback.ExecuteAsync(streamString);
+                    jsCallback.ExecuteAsync(result);
                 }
             });
         }
