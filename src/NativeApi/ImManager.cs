@@ -151,16 +151,16 @@ namespace ZxAssistantClient.NativeApi
             if (string.IsNullOrEmpty(text) || text.Trim() == string.Empty) return;
             try
             {
-                TicWrapperCallback SendingC2CCustomMsgCallback = null;
-                SendingC2CCustomMsgCallback = (int ticModule, int errCode, string errMsg) =>
+                TicWrapperCallback SendTextMessageCallback = null;
+                SendTextMessageCallback = (int ticModule, int errCode, string errMsg) =>
                 {
                     if (javascriptCallback != null && javascriptCallback.CanExecute)
                         javascriptCallback.ExecuteAsync(ticModule, errCode, errMsg);
-                    SdkDelegateExtend.Free(SendingC2CCustomMsgCallback);
+                    SdkDelegateExtend.Free(SendTextMessageCallback);
                 };
-                SdkDelegateExtend.KeepAlive(SendingC2CCustomMsgCallback);
+                SdkDelegateExtend.KeepAlive(SendTextMessageCallback);
                 LogHelper.Info($"SDK工具类：SendTextMessage {text} 0");
-                IMWrapper.SendTextMessage(userId, text, SendingC2CCustomMsgCallback);
+                IMWrapper.SendTextMessage(userId, text, SendTextMessageCallback);
                 LogHelper.Info($"SDK工具类：SendTextMessage {text} 1");
             }
             catch (Exception ex)
