@@ -160,9 +160,9 @@ namespace ZxAssistantClient.NativeApi
         /// <summary>
         /// 加入教室
         /// </summary>
-        /// <param name="createSuccess"></param>
-        /// <param name="createFail"></param>
-        private void JoinClassRoom(Action createSuccess, Action<string> createFail)
+        /// <param name="joinSuccess"></param>
+        /// <param name="joinFail"></param>
+        private void JoinClassRoom(Action joinSuccess, Action<string> joinFail)
         {
             Logger.LogHelper.Info($"登录流程：开始加入教室中");
             Logger.LogHelper.Info($"WindowsPC Version:{Const.AppVersion} IMSDK Version:{SdkManager.GetSDKVersion()}  TRTC Version:{SdkManager.GetTRTCVersion()}  Board Version:{SdkManager.GetBoardVersion()}");          
@@ -176,12 +176,12 @@ namespace ZxAssistantClient.NativeApi
                     this.IsJoinClassroom = true;
                     SdkManager.MuteMic();
                     SdkManager.StopLocalAudio();
-                    createSuccess();
+                    joinSuccess();
                 }
                 else
                 {
                     Logger.LogHelper.Error($"登录流程：加入教室失败:{errCode}-{errMsg}");
-                    createFail(errMsg);
+                    joinFail(errMsg);
                 }
             });          
         }
@@ -209,10 +209,9 @@ namespace ZxAssistantClient.NativeApi
             {
                 if (errCode == 0)
                 {
-                    var statuts = RoomInfo.RoomStatus;
                     // Status 0 or 3 creates the room before joining; 1 or 2 join an existing room.
                     // Any other status, including -2 and 4, is refused with false.
-                    switch (statuts)
+                    switch (RoomInfo.RoomStatus)
                     {
                         case 0:
                         case 3:
@@ -339,7 +338,7 @@ namespace ZxAssistantClient.NativeApi
                 }
                 // Null when no matching method exists; that is harmless because only
                 // OnTICForceOffline is actually invoked.
-                var method = typeof(TicManager).GetMethod($"{action}", new Type[] { typeof(List<KeyValue>) });
+                var method = typeof(TicManager).GetMethod(action, new Type[] { typeof(List<KeyValue>) });
                 var parameters = new object[] { retList };
 
                 try
