@@ -368,7 +368,7 @@ namespace ZxAssistantClient.NativeApi
         {
             Logger.LogHelper.Info("教师账号被顶，离开教室");
             MessageBox.Show("账号被顶确认离开");
-            ProcessManager.KillProgress("ZxAssistantClient");
+            ProcessManager.KillProcess("ZxAssistantClient");
         }
 
         /// <summary>

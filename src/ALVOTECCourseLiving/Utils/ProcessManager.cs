@@ -10,7 +10,7 @@ namespace ALVOTECCourseLiving.Utils
         /// <summary>
         /// Kills every process of that name, this one last.
         /// </summary>
-        public static void KillProgress(string name)
+        public static void KillProcess(string name)
         {
             int currentId = Process.GetCurrentProcess().Id;
             foreach (var process in Process.GetProcessesByName(name).OrderBy(p => p.Id == currentId))
