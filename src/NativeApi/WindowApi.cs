@@ -74,13 +74,12 @@ namespace ZxAssistantClient.NativeApi
                 {
                     this.form.WindowState = FormWindowState.Normal;
                     this.form.StartPosition = FormStartPosition.CenterScreen;
-                    double dpi = PrimaryScreen.GetScale();
                     // Sized to 80% of the working area and centred; for example, 1920x1040 gives
                     // 1536x832 at left 192, top 104.
                     this.form.Width = (int)(System.Windows.Forms.SystemInformation.WorkingArea.Width * 0.8);
                     this.form.Height = (int)(System.Windows.Forms.SystemInformation.WorkingArea.Height * 0.8);
-                    this.form.Top = (int)((System.Windows.Forms.SystemInformation.WorkingArea.Height - this.form.Height) / 2);
-                    this.form.Left = (int)((System.Windows.Forms.SystemInformation.WorkingArea.Width - this.form.Width) / 2);
+                    this.form.Top = (System.Windows.Forms.SystemInformation.WorkingArea.Height - this.form.Height) / 2;
+                    this.form.Left = (System.Windows.Forms.SystemInformation.WorkingArea.Width - this.form.Width) / 2;
                 }
                 catch (Exception ex)
                 {
@@ -171,8 +170,8 @@ namespace ZxAssistantClient.NativeApi
 
 
                         this.form.StartPosition = FormStartPosition.CenterScreen;
-                        this.form.Top = (int)((System.Windows.Forms.SystemInformation.WorkingArea.Height - this.form.Height) / 2);
-                        this.form.Left = (int)((System.Windows.Forms.SystemInformation.WorkingArea.Width - this.form.Width) / 2);
+                        this.form.Top = (System.Windows.Forms.SystemInformation.WorkingArea.Height - this.form.Height) / 2;
+                        this.form.Left = (System.Windows.Forms.SystemInformation.WorkingArea.Width - this.form.Width) / 2;
                     }
                 }
                 catch (Exception ex)
@@ -244,7 +243,7 @@ namespace ZxAssistantClient.NativeApi
         /// <param name="url"></param>
         private void DownloadFile(string url, Action<string> downloadSuccess)
         {
-            string filename;
+            string filePath;
             try
             {
                 // The file-time tick count makes each downloaded file name unique.
@@ -257,18 +256,18 @@ namespace ZxAssistantClient.NativeApi
                     Directory.CreateDirectory(dicPath);
                 }
 
-                filename = dicPath + fileName + ".jpg";
+                filePath = dicPath + fileName + ".jpg";
 
                 WebClient client = new WebClient();
                 client.DownloadFileCompleted += (s, e) =>
                 {
                     // A failed or cancelled download hands on no file.
-                    downloadSuccess.Invoke(e.Error == null && !e.Cancelled ? filename : null);
+                    downloadSuccess.Invoke(e.Error == null && !e.Cancelled ? filePath : null);
                 };
                 client.DownloadProgressChanged += (s, e) =>
                 {
                 };
-                client.DownloadFileAsync(new Uri(url), filename);
+                client.DownloadFileAsync(new Uri(url), filePath);
                 client.Dispose();
             }
             catch (Exception ex)
